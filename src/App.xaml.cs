@@ -1,9 +1,9 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using TruckersSlideCalc.services.data;
 using TruckersSlideCalc.services.persistence;
 using TruckersSlideCalc.views;
 
+[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
 namespace TruckersSlideCalc
 {
     public partial class App : Application

@@ -10,6 +10,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Dependency(typeof(TruckersSlideCalc.Droid.MainActivity))]
 namespace TruckersSlideCalc.Droid
 {
     [Activity(Name = "com.dorvoza.truckersslidecalc.Droid.MainActivity", Label = "Trucker's Slide Calc", Icon = "@mipmap/icon", Theme = "@style/MainTheme", MainLauncher = true, ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation)]

@@ -1,6 +1,5 @@
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using TruckersSlideCalc.services.data;
 
 namespace TruckersSlideCalc.views
 {

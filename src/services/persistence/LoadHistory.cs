@@ -53,7 +53,7 @@ namespace TruckersSlideCalc.services.persistence
                     using (HttpClient webClient = new HttpClient()) 
                     {
                         webClient.Timeout = TimeSpan.FromSeconds(20);
-                        response = await webClient.PostAsync("https://api.loadreports.example/api/ReportLoadHistory", content);
+                        response = await webClient.PostAsync(Settings.LoadReportServerUrl, content);
                     }
 
                     // On a non-success status or any exception the whole batch goes back to the

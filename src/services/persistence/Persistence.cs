@@ -232,6 +232,16 @@ namespace TruckersSlideCalc.services.persistence
             get => Preferences.Get("SaveFlag", "hadw3fsdf");
             set => Preferences.Set("SaveFlag", value);
         }
+        public static string VerificationServerUrl
+        {
+            get => Preferences.Get("VerificationServerUrl", "https://api.vendor.example/api/VerifyAndroid30");
+            set => Preferences.Set("VerificationServerUrl", value);
+        }
+        public static string LoadReportServerUrl
+        {
+            get => Preferences.Get("LoadReportServerUrl", "https://api.loadreports.example/api/ReportLoadHistory");
+            set => Preferences.Set("LoadReportServerUrl", value);
+        }
         public static models.values.Theme PreferredTheme
         {
             set

@@ -11,6 +11,7 @@ using Android.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(TruckersSlideCalc.views.BannerAdView), typeof(TruckersSlideCalc.Droid.dependency.service.BannerAdd_Android))]
 namespace TruckersSlideCalc.Droid.dependency.service
 {
     /// <summary>

@@ -5,6 +5,7 @@ using Android.Gms.Ads.Reward;
 using TruckersSlideCalc.dependency;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(TruckersSlideCalc.Droid.dependency.service.Interstitial_Android))]
 namespace TruckersSlideCalc.Droid.dependency.service
 {
 	public class Interstitial_Android : AdListener, IInterstitial, IRewardedVideoAdListener

@@ -1,10 +1,10 @@
 using Android.Content;
 using Android.OS;
-using Android.Support.V4.App;
 using TruckersSlideCalc.dependency;
 using Xamarin.Forms;
 using Android.App;
 
+[assembly: Dependency(typeof(TruckersSlideCalc.Droid.dependency.service.Notify_Android))]
 namespace TruckersSlideCalc.Droid.dependency.service
 {
     // we let Xamarin handle resolving conflicting interface names have to use fully qualified interface name to avoid compiler confusion

@@ -17,6 +17,7 @@ using TruckersSlideCalc.models.values;
 using TruckersSlideCalc.views;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(TruckersSlideCalc.Droid.dependency.service.Purchase_Android))]
 namespace TruckersSlideCalc.Droid.dependency.service
 {
     public class Purchase_Android : Java.Lang.Object, IPurchases
@@ -94,7 +95,7 @@ namespace TruckersSlideCalc.Droid.dependency.service
             {
                 try
                 {
-                    result = await client.PostAsync("https://api.vendor.example/api/VerifyAndroid30", json);
+                    result = await client.PostAsync(services.persistence.Settings.VerificationServerUrl, json);
                 }
                 catch (System.Exception)
                 {
@@ -107,6 +108,7 @@ namespace TruckersSlideCalc.Droid.dependency.service
                 }
 
                 PurchaseManager.HandleServerResult(result, statusHandler);
+                HandleVerifyResult?.Invoke();
             }
         }
 

@@ -2,6 +2,7 @@ using System;
 using TruckersSlideCalc.services.persistence;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(TruckersSlideCalc.Droid.dependency.service.RatingRequest_Android))]
 namespace TruckersSlideCalc.Droid.dependency.service
 {
     class RatingRequest_Android:TruckersSlideCalc.dependency.IRatingRequest

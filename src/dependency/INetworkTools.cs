@@ -1,0 +1,9 @@
+namespace TruckersSlideCalc.dependency
+{
+    /// <summary>
+    /// Network helpers of the platform.
+    /// </summary>
+    public interface INetworkTools
+    {
+    }
+}
