@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using Android.Gms.Ads;
 using StandIn;
 using TruckersSlideCalc.Droid;
@@ -53,12 +54,19 @@ namespace TruckersSlideCalc.Tests
         /// </summary>
         protected static string WaitFor(string text)
         {
+            string screen = null;
+            WaitUntil(() => (screen = Run("show")).Contains(text) || Phone.Printed.Contains(text), text);
+            return screen;
+        }
+
+        protected static void WaitUntil(Func<bool> condition, string what = "the condition")
+        {
             for (var i = 0; i < 50; i++)
             {
-                var screen = Run("wait 200");
-                if (screen.Contains(text) || Phone.Printed.Contains(text)) return screen;
+                if (condition()) return;
+                Thread.Sleep(200);
             }
-            throw new XunitException($"Never saw \"{text}\" in:\n{Phone.Printed}");
+            throw new XunitException($"Never saw {what} in:\n{Phone.Printed}");
         }
     }
 }
