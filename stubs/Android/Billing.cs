@@ -14,9 +14,7 @@ namespace Android.BillingClient.Api
     {
         Ok = 0,
         UserCancelled = 1,
-        ItemUnavailable = 4,
         DeveloperError = 5,
-        ItemAlreadyOwned = 7,
         ItemNotOwned = 8
     }
 

@@ -67,21 +67,8 @@ namespace TruckersSlideCalc.Droid.Billing
             }
 
             var (result, purchases) = await purchaseFlow.Task;
-            switch (result.ResponseCode)
-            {
-                case BillingResponseCode.Ok:
-                    var bought = purchases?.FirstOrDefault(p => p.Skus.Contains(productId));
-                    return bought == null ? null : ToPurchaseResult(bought);
-                case BillingResponseCode.ItemAlreadyOwned:
-                    var owned = (await GetPurchasesAsync(itemType)).FirstOrDefault(p => p.Sku == productId);
-                    if (owned != null)
-                    {
-                        owned.PurchaseState = PurchaseState.AlreadyOwned;
-                    }
-                    return owned;
-                default:
-                    return null;
-            }
+            var bought = purchases?.FirstOrDefault(p => p.Skus.Contains(productId));
+            return result.ResponseCode != BillingResponseCode.Ok || bought == null ? null : ToPurchaseResult(bought);
         }
 
         /// <summary>

@@ -1,7 +1,7 @@
 namespace TruckersSlideCalc.Droid.Billing.Shared
 {
     /// <summary>
-    /// Where a purchase stands; only the first four mean the product was paid for.
+    /// Where a purchase stands; the first four count as owned.
     /// </summary>
     public enum PurchaseState
     {
