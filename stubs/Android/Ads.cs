@@ -13,18 +13,16 @@ namespace Android.Gms.Ads
         /// </summary>
         public static bool Fill { get; set; } = true;
 
-        public static int LoadMilliseconds { get; set; } = 1000;
-
         public static void Initialize(Context context, string applicationId)
         {
         }
 
         /// <summary>
-        /// Answers a request on the phone's main thread once the network has replied.
+        /// Answers a request on the phone's main thread once the network has replied, a second on.
         /// </summary>
         internal static void Request(System.Action<bool> answer)
         {
-            Task.Delay(LoadMilliseconds).ContinueWith(t => Phone.Post(() => answer(Fill)));
+            Task.Delay(1000).ContinueWith(t => Phone.Post(() => answer(Fill)));
         }
     }
 
