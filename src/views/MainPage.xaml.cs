@@ -862,15 +862,15 @@ namespace TruckersSlideCalc.views
             // 12500, the label reads "+500" in red. With steers of 11000, it reads "-1000" in
             // green.
             if (TruckData.SteersAsLbs > Settings.SteerLimitAsLbs) { SteerEntry.TextColor = SteerLabel.TextColor = Color.Red; sign = '+'; }
-            else { SteerLabel.TextColor = Color.Green; sign = '-'; }
+            else { SteerLabel.TextColor = Color.Green; sign = '-'; if (UserEnteredWeight.Steers) SteerEntry.TextColor = TextColor; }
             SteerLabel.Text = sign + StringHelpers.StringFromLBS(Math.Abs(Settings.SteerLimitAsLbs - TruckData.SteersAsLbs), TruckData.WeightUnits);
 
             if (TruckData.DrivesAsLbs > Settings.DriveLimitAsLbs) { DriveEntry.TextColor = DriveLabel.TextColor = Color.Red; sign = '+'; }
-            else { DriveLabel.TextColor = Color.Green; sign = '-'; }
+            else { DriveLabel.TextColor = Color.Green; sign = '-'; if (UserEnteredWeight.Drives) DriveEntry.TextColor = TextColor; }
             DriveLabel.Text = sign + StringHelpers.StringFromLBS(Math.Abs(Settings.DriveLimitAsLbs - TruckData.DrivesAsLbs), TruckData.WeightUnits);
 
             if (TruckData.TrailersAsLbs > Settings.TrailerLimitAsLbs) { TrailerEntry.TextColor = TrailerLabel.TextColor = Color.Red; sign = '+'; }
-            else { TrailerLabel.TextColor = Color.Green; sign = '-'; }
+            else { TrailerLabel.TextColor = Color.Green; sign = '-'; if (UserEnteredWeight.Trailers) TrailerEntry.TextColor = TextColor; }
             TrailerLabel.Text = sign + StringHelpers.StringFromLBS(Math.Abs(Settings.TrailerLimitAsLbs - TruckData.TrailersAsLbs), TruckData.WeightUnits);
 
             // Gross is calculated based on user inputs
@@ -886,7 +886,7 @@ namespace TruckersSlideCalc.views
             {
                 GrossEntry.TextColor = GrossLabel.TextColor = Color.Red; sign = '+'; u += "over gross limit";
             }
-            else { GrossLabel.TextColor = Color.Green; sign = '-';  u+= "under gross limit"; }
+            else { GrossLabel.TextColor = Color.Green; sign = '-';  u+= "under gross limit"; if (UserEnteredWeight.Gross) GrossEntry.TextColor = TextColor; }
             // The unit suffix already has spaces on both sides. For example, a gross limit of
             // 80000 with 78000 gives "-2000 lbs under gross limit".
             GrossLabel.Text = sign + StringHelpers.StringFromLBS(Math.Abs(Settings.GrossLimitAsLbs - gross), TruckData.WeightUnits) + u;

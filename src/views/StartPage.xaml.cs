@@ -191,8 +191,11 @@ namespace TruckersSlideCalc.views
                 {
                     Console.WriteLine(e);
                 }
-                btn.IsEnabled = true;
-                btn.Opacity = 1;
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    btn.IsEnabled = true;
+                    btn.Opacity = 1;
+                });
             });
         }
     }

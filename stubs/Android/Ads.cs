@@ -80,20 +80,14 @@ namespace Android.Gms.Ads
 
     public class InterstitialAd
     {
-        private Reward.IRewardedVideoAdListener listener;
-
         public InterstitialAd(Context context)
         {
         }
 
         public string AdUnitId { get; set; }
+        public AdListener AdListener { get; set; }
         public bool IsLoading { get; private set; }
         public bool IsLoaded { get; private set; }
-
-        public void SetRewardedVideoAdListener(Reward.IRewardedVideoAdListener listener)
-        {
-            this.listener = listener;
-        }
 
         public void LoadAd(AdRequest request)
         {
@@ -102,8 +96,8 @@ namespace Android.Gms.Ads
             {
                 IsLoading = false;
                 IsLoaded = filled;
-                if (filled) listener?.OnRewardedVideoAdLoaded();
-                else listener?.OnRewardedVideoAdFailedToLoad(3);
+                if (filled) AdListener?.OnAdLoaded();
+                else AdListener?.OnAdFailedToLoad(3);
             });
         }
 
@@ -115,11 +109,10 @@ namespace Android.Gms.Ads
             if (!IsLoaded) return;
             IsLoaded = false;
             Phone.Print("[ad] interstitial ad shown");
-            listener?.OnRewardedVideoAdOpened();
             Phone.Post(() =>
             {
                 Phone.Print("[ad] interstitial ad closed");
-                listener?.OnRewardedVideoAdClosed();
+                AdListener?.OnAdClosed();
             });
         }
     }

@@ -30,9 +30,14 @@ namespace TruckersSlideCalc.Tests
         {
             Launch();
             WaitFor("AcceptButton");
+            var decline = Application.Current.MainPage.FindByName<Button>("DeclineButton");
+            bool? enabledOnMainThread = null;
+            decline.PropertyChanged += (sender, e) => { if (e.PropertyName == "IsEnabled" && decline.IsEnabled) enabledOnMainThread = Phone.OnMainThread; };
             Run("tap DeclineButton");
             Assert.Contains("ALERT \"\" You must accept the EULA to use this app. [OK]", WaitFor("ALERT"));
             Run("answer OK");
+            WaitUntil(() => enabledOnMainThread != null, "Decline enabled again");
+            Assert.True(enabledOnMainThread);
             Assert.Contains("AcceptButton: Button \"Accept\" (disabled)", Run("tap AcceptButton"));
             WaitFor("=== MainPage");
 

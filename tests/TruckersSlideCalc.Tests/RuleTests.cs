@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using TruckersSlideCalc.services.persistence;
 using TruckersSlideCalc.utils;
 using TruckersSlideCalc.utils.balance_logic;
@@ -75,6 +76,11 @@ namespace TruckersSlideCalc.Tests
             var tip = new QuickTipBalanced();
             Assert.True(tip.GetChangeHoleCount() < -2);
             Assert.False(tip.BlockedByMinHole());
+
+            Load(12000, 34000, 0, 0);
+            var unset = Task.Run(() => new IQuickTip[] { new QuickTipBalanced(), new QuickTipMaxTrailer() });
+            Assert.True(unset.Wait(5000), "the slide never stops with no trailer weight to move");
+            Assert.All(unset.Result, t => Assert.Equal(0, t.GetChangeHoleCount()));
         }
 
         [Fact]

@@ -98,7 +98,7 @@ namespace TruckersSlideCalc.utils.balance_logic
             // the trailer within its limit.
             if (currentDrive > currentTrailer && tempTrail <= trailerLimit)
             {
-                while (tempDrive > tempTrail && tempTrail < trailerLimit && (tempHoleB4 == 0 || tempHole > Settings.MinHoleNumber))
+                while (tempDrive > tempTrail && tempTrail < trailerLimit && increment > 0 && (tempHoleB4 == 0 || tempHole > Settings.MinHoleNumber))
                 {
                     currentDrive = tempDrive;
                     currentTrailer = tempTrail;
@@ -130,7 +130,7 @@ namespace TruckersSlideCalc.utils.balance_logic
 
                 // Moves weight onto the drives only while the trailer is heavier and the next step
                 // keeps drives and steer within their limits.
-                while ((currentTrailer > currentDrive && (tempDrive <= driveLimit && tempSteer < steerLimit && (tempHoleB4 == 0 || tempHole < Settings.MaxHoleNumber))))
+                while ((currentTrailer > currentDrive && increment > 0 && (tempDrive <= driveLimit && tempSteer < steerLimit && (tempHoleB4 == 0 || tempHole < Settings.MaxHoleNumber))))
                 {
                     currentDrive = tempDrive;
                     currentTrailer = tempTrail;

@@ -89,9 +89,9 @@ namespace TruckersSlideCalc.utils.balance_logic
 
             if (tempTrl <= trailerLimit)
             {
-                // An original hole of 0 lifts the hole-range stop, so only the weight limit ends
-                // the loop.
-                while (tempTrl < trailerLimit &&
+                // An original hole of 0 lifts the hole-range stop, so the weight limit ends the
+                // loop, or a step that adds no weight (a trailer at or under 4000 lb).
+                while (tempTrl < trailerLimit && increment > 0 &&
                        (tempHoleB4 == 0 || tempHole > Settings.MinHoleNumber))
                 {
                     currentDrive = tempDri;

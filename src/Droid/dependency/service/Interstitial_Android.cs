@@ -23,9 +23,9 @@ namespace TruckersSlideCalc.Droid.dependency.service
             {
                 Ad = new InterstitialAd(Android.App.Application.Context);
                 Ad.AdUnitId = "YOUR_AD_UNIT_ID";
-                // Close events arrive through the rewarded-video listener methods below, so
-                // OnRewardedVideoAdClosed is where the completion callback runs.
-                Ad.SetRewardedVideoAdListener(this);
+                // Close events arrive through the ad listener, so OnAdClosed runs the completion
+                // callback.
+                Ad.AdListener = this;
             }
             LoadAd();
         }
@@ -63,7 +63,7 @@ namespace TruckersSlideCalc.Droid.dependency.service
 
         public override void OnAdClosed()
         {
-
+            OnRewardedVideoAdClosed();
         }
 
         public bool Show(OnAdComplete onAdComplete)
