@@ -148,7 +148,7 @@ namespace TruckersSlideCalc.Tests
             Assert.Contains("=== MainPage", Run("tap BackButton"));
 
             TruckData.BalanceAlgorithm = 1;
-            Run("wait 1200");
+            WaitUntil(DependencyService.Get<IInterstitial>().IsReady, "the next ad");
             tip = Run("tap NextButton");
             Assert.Contains("Quick Tip - Targeting Max Trailer Weight", tip);
             Assert.Contains("Pull truck forward to hole 13 (+3 holes)", tip);
