@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using TruckersSlideCalc.dependency;
+using TruckersSlideCalc.models.values;
 using Xamarin.Forms;
 
 namespace TruckersSlideCalc.utils
@@ -88,7 +89,7 @@ namespace TruckersSlideCalc.utils
             var singular = "foot";
             var plural = "feet";
             var singularSmaller = "inches";
-            if (units == 1)
+            if (units == HoleDistanceUnit.CENTIMETERS)
             {
                 denominator = 100;
                 singular = "meter";

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using TruckersSlideCalc.dependency;
 using TruckersSlideCalc.managers;
 using TruckersSlideCalc.models;
+using TruckersSlideCalc.models.values;
 using TruckersSlideCalc.services.persistence;
 using TruckersSlideCalc.utils;
 using Xamarin.Forms;
@@ -938,8 +939,8 @@ namespace TruckersSlideCalc.views
             double spacing;
             // This method also writes the distance unit back to TruckData, so the picker and the
             // stored value stay in step.
-            if (HoleSpacingType.SelectedIndex == 0) { TruckData.HoleDistanceUnits = 0; spacing = 1.0; }
-            else { TruckData.HoleDistanceUnits = 1; spacing = 2.5; }
+            if (HoleSpacingType.SelectedIndex == 0) { TruckData.HoleDistanceUnits = HoleDistanceUnit.INCHES; spacing = 1.0; }
+            else { TruckData.HoleDistanceUnits = HoleDistanceUnit.CENTIMETERS; spacing = 2.5; }
 
             // The multiplier turns the two base spacings into the shown unit: 1.0 gives "4" and
             // "6", and 2.5 gives "10" and "15".

@@ -1,5 +1,6 @@
 using System;
 using TruckersSlideCalc.managers;
+using TruckersSlideCalc.models.values;
 using TruckersSlideCalc.services.persistence;
 using TruckersSlideCalc.utils;
 using TruckersSlideCalc.utils.balance_logic;
@@ -86,7 +87,7 @@ namespace TruckersSlideCalc.views
 			//get and scale hole count, then convert to distance
 			spacing *= tip.GetChangeHoleCount();
 			// The cast truncates toward zero, so odd counts in this unit lose the half.
-			if (units == 1) spacing = (int)(spacing * 2.5);
+			if (units == HoleDistanceUnit.CENTIMETERS) spacing = (int)(spacing * 2.5);
 			string scaled_spacing = StringHelpers.DistanceScalerAsString(spacing, units);
 
 			//Set strings

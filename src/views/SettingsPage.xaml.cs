@@ -144,12 +144,12 @@ namespace TruckersSlideCalc.views
 			
 			if (DefaultHoleSpacingType.SelectedIndex == 0)
 			{
-				Settings.DefaultHoleDistanceUnits = 0;
+				Settings.DefaultHoleDistanceUnits = models.values.HoleDistanceUnit.INCHES;
 				multiplier = 1;
 			}
 			else
 			{
-				Settings.DefaultHoleDistanceUnits = 1;
+				Settings.DefaultHoleDistanceUnits = models.values.HoleDistanceUnit.CENTIMETERS;
 				multiplier = 2.5;
 			}
 
