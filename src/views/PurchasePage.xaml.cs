@@ -38,11 +38,11 @@ namespace TruckersSlideCalc.views
 
         protected override void OnSizeAllocated(double width, double height)
         {
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 // On iOS, portrait gets 20 units of top padding and landscape gets none.
-                var scale = (width > height) ? 0 : 20;
-                Padding = new Thickness(0, scale, 0, 0);
+                var paddingTop = (width > height) ? 0 : 20;
+                Padding = new Thickness(0, paddingTop, 0, 0);
             }
             // Padding is set before the base call so the layout pass uses the new value.
             base.OnSizeAllocated(width, height);
@@ -79,7 +79,7 @@ namespace TruckersSlideCalc.views
             {
                 // Shown in the thank-you text so users know where to cancel a subscription.
                 var cancelLocation = "the Play Store";
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     cancelLocation = "App Settings";
                 }
