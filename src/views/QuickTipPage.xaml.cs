@@ -91,7 +91,7 @@ namespace TruckersSlideCalc.views
 			string scaled_spacing = StringHelpers.DistanceScalerAsString(spacing, units);
 
 			//Set strings
-			string message2 = "";
+			string bottomTip = "";
 			string topTip = "";
 			string weightUnits = "lbs";
 			if (TruckData.WeightUnits == 1) weightUnits = "kgs";
@@ -105,13 +105,13 @@ namespace TruckersSlideCalc.views
 				// overage.
 				topTip += "\n(remove " + StringHelpers.StringFromLBS(TruckData.GrossAsLbs - Settings.GrossLimitAsLbs, TruckData.WeightUnits) + " " + weightUnits + " to get legal)";
 				if (tip.GetChangeHoleCount() != 0)
-					message2 += "However, if you...\n";
+					bottomTip += "However, if you...\n";
 			}
 			else if (tip.GetSteerAsPounds() > steerLimit || tip.GetDriveAsPounds() > driveLimit || tip.GetTrailerAsPounds() > trailerLimit)
 			{//if a new hole can't get all axles within the allowed overage
 				topTip = "Warning! Cannot get all axles within allowable limit";
 				if (tip.GetChangeHoleCount() != 0)
-					message2 = "However, if you...\n";
+					bottomTip = "However, if you...\n";
 			}
 
 			//add to the top tip portion
@@ -144,15 +144,15 @@ namespace TruckersSlideCalc.views
 			if (topTip.Equals(""))
 				topTip = newHoleString;
 			else
-				message2 += newHoleString;
+				bottomTip += newHoleString;
 
 
 			//build the bottom tip portion
-			if (!message2.Equals("")) message2 += "\n\n";
+			if (!bottomTip.Equals("")) bottomTip += "\n\n";
 			if (tip.GetChangeHoleCount() != 0)
-				message2 += "This will put about...\n";
+				bottomTip += "This will put about...\n";
 			else
-				message2 += "You have...\n";
+				bottomTip += "You have...\n";
 
 			//add to the bottom tip portion
 			int overage;
@@ -164,7 +164,7 @@ namespace TruckersSlideCalc.views
 				overageString = " (" + StringHelpers.StringFromLBS(overage, TruckData.WeightUnits) + " over)";
 			else
 				overageString = "";
-			message2 += string.Format("    {0} {1} on your steers{2}\n", StringHelpers.StringFromLBS(tip.GetSteerAsPounds(), TruckData.WeightUnits), weightUnits, overageString);
+			bottomTip += string.Format("    {0} {1} on your steers{2}\n", StringHelpers.StringFromLBS(tip.GetSteerAsPounds(), TruckData.WeightUnits), weightUnits, overageString);
 
 			//add to the bottom tip portion
 			overage = tip.GetDriveAsPounds() - Settings.DriveLimitAsLbs;
@@ -172,7 +172,7 @@ namespace TruckersSlideCalc.views
 				overageString = " (" + StringHelpers.StringFromLBS(overage, TruckData.WeightUnits) + " over)";
 			else
 				overageString = "";
-			message2 += string.Format("    {0} {1} on your drives{2}\n", StringHelpers.StringFromLBS(tip.GetDriveAsPounds(), TruckData.WeightUnits), weightUnits, overageString);
+			bottomTip += string.Format("    {0} {1} on your drives{2}\n", StringHelpers.StringFromLBS(tip.GetDriveAsPounds(), TruckData.WeightUnits), weightUnits, overageString);
 
 			//add to the bottom tip portion
 			overage = tip.GetTrailerAsPounds() - Settings.TrailerLimitAsLbs;
@@ -180,10 +180,10 @@ namespace TruckersSlideCalc.views
 				overageString = " (" + StringHelpers.StringFromLBS(overage, TruckData.WeightUnits) + " over)";
 			else
 				overageString = "";
-			message2 += string.Format("    {0} {1} on your trailers{2}", StringHelpers.StringFromLBS(tip.GetTrailerAsPounds(), TruckData.WeightUnits), weightUnits, overageString);
+			bottomTip += string.Format("    {0} {1} on your trailers{2}", StringHelpers.StringFromLBS(tip.GetTrailerAsPounds(), TruckData.WeightUnits), weightUnits, overageString);
 
 			if (tip.BlockedByMinHole() || tip.BlockedByMaxHole())
-				message2 += "\n\nThere may be a better hole, but it isn't within the hole range found in settings.";
+				bottomTip += "\n\nThere may be a better hole, but it isn't within the hole range found in settings.";
 
 
 			// This caution also uses the bare limits, so it appears whenever any part of the
@@ -193,21 +193,21 @@ namespace TruckersSlideCalc.views
 				tip.GetTrailerAsPounds() > Settings.TrailerLimitAsLbs ||
 				tip.GetGrossAsPounds() > Settings.GrossLimitAsLbs)
 			{
-				message2 += "\n\nCaution: This suggestion contains an overweight. Make sure your truck is safe and following all laws and regulations.";
+				bottomTip += "\n\nCaution: This suggestion contains an overweight. Make sure your truck is safe and following all laws and regulations.";
 				// The overage hint is added only while AskedForRating is false.
 				if (!Settings.AskedForRating)
-					message2 += " Change the \"Allowable Overage\" setting to zero if you want to avoid overweight suggestions.";
+					bottomTip += " Change the \"Allowable Overage\" setting to zero if you want to avoid overweight suggestions.";
 			}
 
 			if (!PurchaseManager.IsRemoveAds())
-				message2 += "\n\n*Make a purchase in settings to remove ads";
+				bottomTip += "\n\n*Make a purchase in settings to remove ads";
 
 			// The body can only be empty here if none of the above added text.
-			if (message2.Equals(""))
-				message2 = "Thank you for supporting this app!";
+			if (bottomTip.Equals(""))
+				bottomTip = "Thank you for supporting this app!";
 
 			TipText.Text = topTip;
-			InfoText.Text = message2;
+			InfoText.Text = bottomTip;
 		}
 		#endregion
 	}
