@@ -80,7 +80,7 @@ namespace TruckersSlideCalc.views
 				WeightLimitLabel.Text = "Weight Limits (LBS)";
 			else
 				WeightLimitLabel.Text = "Weight Limits (KGS)";
-			UpdateOverageOtions();
+			UpdateOverageOptions();
 
 			//update theme type
 			ThemePref.SelectedIndex = (int)Settings.PreferredTheme;
@@ -113,7 +113,7 @@ namespace TruckersSlideCalc.views
 			base.OnSizeAllocated(width, height);
 		}
 
-		void UpdateOverageOtions()
+		void UpdateOverageOptions()
 		{
 			//update string for min and max limit
 			if (Settings.DefaultWeightUnits == 0)

@@ -24,12 +24,12 @@ namespace TruckersSlideCalc.services.persistence
         /// Starts from the default and takes the stored property if the key exists; the cast throws
         /// if the stored type differs from T.
         /// </summary>
-        public Data(string key, T defauleValue)
+        public Data(string key, T defaultValue)
         {
             lock(valueLock)
             {
                 Key = key;
-                value = defauleValue;
+                value = defaultValue;
                 if (Application.Current.Properties.ContainsKey(key))
                 {
                     value = (T)Application.Current.Properties[key];

@@ -53,7 +53,7 @@ namespace TruckersSlideCalc.Droid.dependency.service
         }
 
 
-        private bool CalcIsProtrait()
+        private bool CalcIsPortrait()
         {
             // Height over width above 1 means portrait; a square screen counts as landscape.
             return ((float)Resources.DisplayMetrics.HeightPixels / (float)Resources.DisplayMetrics.WidthPixels) > 1f;
@@ -62,17 +62,17 @@ namespace TruckersSlideCalc.Droid.dependency.service
         protected override void OnSizeChanged(int w, int h, int oldw, int oldh)
         {
             base.OnSizeChanged(w, h, oldw, oldh);
-            var newOri = CalcIsProtrait();
+            var newOri = CalcIsPortrait();
             // Loads on first layout when there is no native control yet, and again whenever
             // orientation flips, so the smart banner is sized for the new width.
             if (Control == null || newOri != isPortrait)
             {
                 isPortrait = newOri;
-                LoadAdd();
+                LoadAd();
             }
         }
 
-        void LoadAdd()
+        void LoadAd()
         {
             // Once ads are removed no AdView is created, and the renderer has no native control.
             if (!TruckersSlideCalc.managers.PurchaseManager.IsRemoveAds())
