@@ -117,7 +117,6 @@ namespace TruckersSlideCalc.views
                 IsUpdating = true;
 
                 // Set the lazy value for weight type first
-                int unit = TruckData.WeightUnits;
                 // Weight units are restored before any entry text is set, because every
                 // StringFromLBS call below formats in the current unit.
                 WeightType.SelectedIndex = TruckData.WeightUnits;

@@ -56,7 +56,7 @@ namespace TruckersSlideCalc.Droid.dependency.service
         private bool CalcIsPortrait()
         {
             // Height over width above 1 means portrait; a square screen counts as landscape.
-            return ((float)Resources.DisplayMetrics.HeightPixels / (float)Resources.DisplayMetrics.WidthPixels) > 1f;
+            return ((float)Resources.DisplayMetrics.HeightPixels / Resources.DisplayMetrics.WidthPixels) > 1f;
         }
 
         protected override void OnSizeChanged(int w, int h, int oldw, int oldh)
