@@ -10,9 +10,9 @@ using Xunit;
 namespace TruckersSlideCalc.Tests
 {
     /// <summary>
-    /// One test a job, each started from MainActivity on the stand-in phone.
+    /// What a user does with the app, each started from MainActivity on the stand-in phone.
     /// </summary>
-    public class JobTests : PhoneTest
+    public class AppTests : PhoneTest
     {
         [Fact]
         public void StartShowsTheSplashWhilePurchasesAreCheckedThenTheEula()
